@@ -84,7 +84,6 @@ public class Host
         return component;
     }
 
-    // Runs one command; returns the state line, or the list of commands.
     public string Run(string line)
     {
         var a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);

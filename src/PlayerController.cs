@@ -174,6 +174,8 @@ public class PlayerController : MonoBehaviour
                 MyParticleCharSystem.Instance.SpawnOnStompEffect();
                 if (GameManager.Instance.IsSlowMotion)
                 {
+                    CancelInvoke(nameof(Stomp));
+                    MyParticleCharSystem.Instance.DesactivateChargeEffect();
                     GameManager.Instance.SlowMotion(false);
                 }
                 AudioManager.Instance.PlayPlayerLanding();

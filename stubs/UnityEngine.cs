@@ -13,7 +13,7 @@ namespace UnityEngine
         public static readonly Vector2 zero = new(0, 0);
         public static Vector2 operator *(Vector2 v, float f) => new(v.x * f, v.y * f);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + new Vector2(b.x - a.x, b.y - a.y) * Math.Clamp(t, 0, 1);
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + new Vector2(b.x - a.x, b.y - a.y) * t;
         public static implicit operator Vector3(Vector2 v) => new(v.x, v.y);
         public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
     }
@@ -170,11 +170,11 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public bool simulated = true;
-        public float mass = 1, gravityScale = 1;
+        public float gravityScale = 1;
         internal GameObject restingOn;
 
         // Only impulses are applied.
-        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force * (1 / mass);
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force;
 
         internal void Step()
         {
@@ -229,7 +229,7 @@ namespace UnityEngine
             }
             foreach (var m in objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
             {
-                if (m == null || !m.gameObject.activeInHierarchy) continue;
+                if (!m.gameObject.activeInHierarchy) continue;
                 if (!m.started) Send(m, "Start");
                 m.started = true;
                 Send(m, "Update");
@@ -238,7 +238,7 @@ namespace UnityEngine
             {
                 var (target, method, _) = invokes[i];
                 invokes.RemoveAt(i);
-                if (target != null) Send(target, method);
+                Send(target, method);
             }
             foreach (var co in coroutines.ToList())
             {

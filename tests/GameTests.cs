@@ -96,15 +96,16 @@ public class GameTests
         AtRest();
         Run("tap", "land 2");
         Assert.Equal(0, Gm.Score);
-        Run("wait 0.4");
+        Run("wait 0.4", "tap");
         _h.PC.Body.eulerAngles = new Vector3(0, 0, 100);
         Run("land 1");
         Assert.Equal(90, _h.PC.Body.eulerAngles.z);
         Assert.Contains("[sound] Landing", _log.ToString());
         Assert.Same(_h.Platforms[1].transform, Player.parent);
         Assert.Equal("1", UI<Text>("_ScoreTxt").text);
-        Run("tap", "wait 0.05");
+        Run("tap", "wait 0.25");
         Assert.Same(Player, _h.Game.transform.children[4]);
+        Assert.True(Velocity.y > 0);
     }
 
     [Fact]
