@@ -8,10 +8,9 @@ public class ShareContent : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Called by name, so the method name must stay unchanged.
-        Invoke("asd", 5);
+        Invoke(nameof(ShareLink), 5);
     }
-    void asd()
+    void ShareLink()
     {
         NativeShare share = new NativeShare();
         share.SetText("http://google.com");
