@@ -9,7 +9,7 @@ public class PlayerController : MonoBehaviour
     public RectTransform Body;
     Vector2 SpawnPosition;
     Rigidbody2D _Rb;
-    bool _alredyStomped;
+    bool _alreadyStomped;
 
     [Header("Estados")]
     public bool IsStill;
@@ -90,9 +90,9 @@ public class PlayerController : MonoBehaviour
             {
                 // Only one stomp is allowed per airborne phase; the flag is cleared again on a
                 // platform landing or on Activate.
-                if (_Rb.velocity.y != 0 && !_alredyStomped)
+                if (_Rb.velocity.y != 0 && !_alreadyStomped)
                 {
-                    _alredyStomped = true;
+                    _alreadyStomped = true;
                     GameManager.Instance.SlowMotion(true);
                     MyParticleCharSystem.Instance.ActivateChargeEffect();
                     // The delay is scaled by the slow time scale, so the held charge ends by
@@ -130,10 +130,10 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            float _randMid = (GameManager.Instance.CurrentMidSpeed);
+            float _midSpeed = GameManager.Instance.CurrentMidSpeed;
             // The sideways push swings with time through a cosine, so its direction and size
             // depend on the moment of the tap, scaled by the current mid speed and amplitude.
-            _Rb.AddForce(new Vector2(_randMid * Mathf.Cos(Time.time  * _randMid) * GameManager.Instance.CurrentMidAmpl, JumpForce), ForceMode2D.Impulse);
+            _Rb.AddForce(new Vector2(_midSpeed * Mathf.Cos(Time.time  * _midSpeed) * GameManager.Instance.CurrentMidAmpl, JumpForce), ForceMode2D.Impulse);
 
 
         }
@@ -179,7 +179,7 @@ public class PlayerController : MonoBehaviour
                     GameManager.Instance.SlowMotion(false);
                 }
                 AudioManager.Instance.PlayPlayerLanding();
-                _alredyStomped = false;
+                _alreadyStomped = false;
                 // Parenting to the platform makes the player ride along with its movement.
                 transform.SetParent(collision.gameObject.transform);
                 collision.gameObject.GetComponent<PlatformObject>().Next();
@@ -269,7 +269,7 @@ public class PlayerController : MonoBehaviour
     {
         _BlockInputs = false;
         _Rb.simulated = true;
-        _alredyStomped = false;
+        _alreadyStomped = false;
         _FirstJump = true;
         _Trail.Play();
     }
