@@ -107,11 +107,11 @@ public class UIManager : MonoBehaviour
     {
         // Caps the wait at 120 frames, so a tween that never reaches its end value cannot keep the
         // loop running.
-        int trys = 0;
+        int tries = 0;
         if (inout)
         {
             _GameGroup.DOFade(1, time);
-            while (_GameGroup.alpha < 1 && trys < 120)
+            while (_GameGroup.alpha < 1 && tries < 120)
             {
                 for (int i = 0; i < _GameSFPolygons.Length; i++)
                 {
@@ -119,7 +119,7 @@ public class UIManager : MonoBehaviour
                     // value after the loop.
                     _GameSFPolygons[i].opacity = _GameGroup.alpha / 2;
                 }
-                trys++;
+                tries++;
                 yield return null;
             }
             for (int i = 0; i < _GameSFPolygons.Length; i++)
@@ -132,13 +132,13 @@ public class UIManager : MonoBehaviour
         else
         {
             _GameGroup.DOFade(0, time);
-            while (_GameGroup.alpha > 0 && trys < 120)
+            while (_GameGroup.alpha > 0 && tries < 120)
             {
                 for (int i = 0; i < _GameSFPolygons.Length; i++)
                 {
                     _GameSFPolygons[i].opacity = _GameGroup.alpha / 2;
                 }
-                trys++;
+                tries++;
                 yield return null;
             }
             for (int i = 0; i < _GameSFPolygons.Length; i++)
